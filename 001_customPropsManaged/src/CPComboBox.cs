@@ -381,7 +381,7 @@ namespace customPropsManaged
                             }
                         }
                         List<string> ctrlItemsList;
-                        if (ctrl.Type == (int)CPControl.ControlType_e.ComboBox)
+                        if (ctrl.Type == (int)ControlType_e.ComboBox)
                         {
                             CPComboBox ctrlComboBox = ctrl as CPComboBox;
                             // Offers only the items this parent allows under the values already

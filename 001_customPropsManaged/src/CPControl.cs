@@ -37,21 +37,21 @@ namespace customPropsManaged
                             case "TextBox":
                                 if ((nodeIn.Attributes["Mode"] != null) && nodeIn.Attributes["Mode"].Value.Equals("Yes/No"))
                                 {
-                                    Type = (int)ControlTypes_e.CBOXCONTROL;
+                                    Type = (int)ControlType_e.ComboBox;
                                 }
                                 else if ((nodeIn.Attributes["Mode"] != null) && nodeIn.Attributes["Mode"].Value.Equals("Date"))
                                 {
-                                    Type = (int)ControlTypes_e.CBOXCONTROL;
+                                    Type = (int)ControlType_e.ComboBox;
                                 }
                                 else
                                 {
-                                    Type = (int)ControlTypes_e.TEXTCONTROL;
+                                    Type = (int)ControlType_e.TextBox;
                                 }
                                 break;
-                            case "ComboBox": Type = (int)ControlTypes_e.CBOXCONTROL; break;
-                            case "NumericCtrl": Type = (int)ControlTypes_e.NUMERICCONTROL; break;
-                            case "CheckBox": Type = (int)ControlTypes_e.CBUTTONCONTROL; break;
-                            case "RadioButton": Type = (int)ControlTypes_e.RBUTTONCONTROL; break;
+                            case "ComboBox": Type = (int)ControlType_e.ComboBox; break;
+                            case "NumericCtrl": Type = (int)ControlType_e.NumericCtrl; break;
+                            case "CheckBox": Type = (int)ControlType_e.CheckBox; break;
+                            case "RadioButton": Type = (int)ControlType_e.RadioButton; break;
                         }
                         break;
                     case "Label":
@@ -104,8 +104,8 @@ namespace customPropsManaged
                 // str only holds Mode on the iteration that read Mode. This catches a Yes/No text
                 // box when Type was already set by an earlier attribute; if Mode comes before
                 // Type, the Type case above handles it.
-                if (Type == (int)ControlTypes_e.TEXTCONTROL && str.Equals("Yes/No"))
-                    Type = (int)ControlTypes_e.CBOXCONTROL;
+                if (Type == (int)ControlType_e.TextBox && str.Equals("Yes/No"))
+                    Type = (int)ControlType_e.ComboBox;
             }
         }
 

@@ -13,10 +13,4 @@ namespace customPropsManaged
         public System.Collections.Generic.Dictionary<string, string> cachedExcelRangeValues= 
             new System.Collections.Generic.Dictionary<string, string>();
     }
-
-    public class ExcelCachedWorkbook
-    {
-        public string excelPathString;
-        public Microsoft.Office.Interop.Excel.Workbook storedWorkBook;
-    }
 }

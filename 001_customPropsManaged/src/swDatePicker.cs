@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Samples.KMoore.WPFSamples.DateControls;
+using DatePicker = Microsoft.Samples.KMoore.WPFSamples.DateControls.DatePicker;
 
 using System.Windows;
 using System.Windows.Controls;

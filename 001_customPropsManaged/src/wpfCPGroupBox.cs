@@ -75,17 +75,17 @@ namespace customPropsManaged
                     wpfCPBaseCtrl ctrl = null;
                     switch (c.Type)
                     {
-                        case (int)wpfCPBaseCtrl.ControlType.TextBox:
+                        case (int)ControlType_e.TextBox:
                             ctrl = this.initTextBoxCtrl(c);
                             break;
-                        case (int)wpfCPBaseCtrl.ControlType.ComboBox:
+                        case (int)ControlType_e.ComboBox:
                             ctrl = this.initComboBoxCtrl(c);
                             contiansComboBx = true;
                             break;
-                        case (int)wpfCPBaseCtrl.ControlType.NumericCtrl:
+                        case (int)ControlType_e.NumericCtrl:
                             ctrl = this.initNumericControl(c);
                             break;
-                        case (int)wpfCPBaseCtrl.ControlType.RadioButtonGroup:
+                        case (int)ControlType_e.RadioButton:
                             ctrl = this.initRadioButtonsGroup(c);
                             // Only the first radio group or check box is remembered; it is the
                             // control later used to re-run the visibility logic.
@@ -94,7 +94,7 @@ namespace customPropsManaged
                                 firstCPControl = c;
                             }                           
                             break;
-                        case (int)wpfCPBaseCtrl.ControlType.CheckBox:
+                        case (int)ControlType_e.CheckBox:
                             ctrl = this.initCheckBoxControl(c);
                             if (firstCPControl == null)
                             {

@@ -8,6 +8,15 @@ namespace customPropsManaged
     // Interaction logic for wpfCustomPropsSheet.xaml
     public partial class wpfCustomPropsSheet : UserControl
     {
+        /// <summary>
+        /// Host contexts other than a document page; PM_CONTEXT lies outside every pageContext_e
+        /// value.
+        /// </summary>
+        public enum SwContext_e
+        {
+            PM_CONTEXT = 5
+        }
+
         private ISwSession                          m_SwSessionInterface;
         private CPPageLayout                        m_PageLayoutPart;
         private CPPageLayout                        m_PageLayoutAssy;

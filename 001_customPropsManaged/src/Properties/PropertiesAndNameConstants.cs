@@ -101,6 +101,17 @@ namespace customPropsManaged
     {
         e_None, e_Part, e_Assy, e_Drawing, e_Weld
     }
+
+    /// <summary>
+    /// Document types the host passes to loadLayoutMultiMode; the numbers match pageContext_e's
+    /// e_Part, e_Assy and e_Weld.
+    /// </summary>
+    public enum DocTypes_e
+    {
+        swDocPART = 1,
+        swDocASSEMBLY = 2,
+        swDocWELDPART = 4
+    }
     /// <summary>
     /// Enums common to both C++ and C#
     /// NOTE if this enum gets changed in any way, please make sure to update swapi::ControlType_e in the 
