@@ -19,9 +19,46 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
     /// point to a destroyed window.
     /// </summary>
     HWND__* m_hostedHWnd;
+    /// <summary>
+    /// The child window that shows the sheet; m_hostedHWnd is its handle.
+    /// </summary>
+    System.Windows.Interop.HwndSource m_hostedWnd;
 
+    const int WS_CHILD = 0x40000000;
+    const int WS_VISIBLE = 0x10000000;
+
+    /// <summary>
+    /// Called by the native host with its interface and the window to show the pane in. Creates the
+    /// sheet with this instance as its session and hosts it as a child window of parentWnd.
+    /// </summary>
+    public swCPropsInterface(wfxCPropsInterface* wfxInterface, IntPtr parentWnd)
+    {
+        m_wfxInterface = wfxInterface;
+        wpfCustomPropsSheet page = customPropsSheetCreator.createSheet(this);
+
+        System.Windows.Interop.HwndSourceParameters wndParams = new System.Windows.Interop.HwndSourceParameters("customPropsSheet");
+        wndParams.ParentWindow = parentWnd;
+        wndParams.WindowStyle = WS_CHILD | WS_VISIBLE;
+        m_hostedWnd = new System.Windows.Interop.HwndSource(wndParams);
+        m_hostedWnd.RootVisual = page;
+        m_hostedHWnd = (HWND__*)m_hostedWnd.Handle;
+    }
+
+    /// <summary>
+    /// Drops the sheet's layouts and destroys the hosted window.
+    /// </summary>
     private void releaseResources()
     {
+        wpfCustomPropsSheet page = customPropsSheetCreator.getSheet();
+        if (page != null)
+            page.cleanupEverything();
+
+        if (m_hostedWnd != null)
+        {
+            m_hostedWnd.Dispose();
+            m_hostedWnd = null;
+        }
+        m_hostedHWnd = null;
     }
     public void loadNullTemplate()
     {
