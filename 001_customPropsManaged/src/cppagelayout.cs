@@ -1258,12 +1258,57 @@ namespace customPropsManaged
         }
 
 
+        /// <summary>
+        /// Shows each date field's value again, so the picker formats it in the current culture.
+        /// </summary>
         public void refreshDateFields()
         {
+            foreach (FrameworkElement componentToUpdate in m_parentSheet.CPPage.Children)
+            {
+                if (componentToUpdate is wpfCPGroupBox)
+                {
+                    foreach (FrameworkElement childComponentToUpdate in ((wpfCPGroupBox)componentToUpdate).GBPanel.Children)
+                    {
+                        wpfCPDateTimeCtrl dtCtrl = childComponentToUpdate as wpfCPDateTimeCtrl;
+                        if (dtCtrl != null)
+                        {
+                            // "***" stands for differing values and holds no date to format.
+                            string dateValue = dtCtrl.GetPropValue();
+                            if (!dateValue.Equals("***"))
+                                dtCtrl.setValue(dateValue);
+                        }
+                    }
+                }
+            }
         }
 
+        /// <summary>
+        /// Called on every edit. When the session had to show its dialog and resolve lightweight
+        /// documents, the other controls are reloaded from the resolved documents; ctrlIn keeps the
+        /// user's edit.
+        /// </summary>
         public void checkIfLWAndReloadProps(wpfCPBaseCtrl ctrlIn)
         {
+            bool bMsgBoxShown = false;
+            bool bResolved = m_parentSheet.showLWSetToResolvedDlg(ref bMsgBoxShown);
+            if (!bMsgBoxShown || !bResolved)
+            {
+                return;
+            }
+
+            foreach (FrameworkElement componentToUpdate in m_parentSheet.CPPage.Children)
+            {
+                if (componentToUpdate is wpfCPGroupBox)
+                {
+                    foreach (FrameworkElement childComponentToUpdate in ((wpfCPGroupBox)componentToUpdate).GBPanel.Children)
+                    {
+                        if (childComponentToUpdate != ctrlIn && m_parentSheet.isValidChildControl(childComponentToUpdate))
+                        {
+                            reloadPropsForCtrl((wpfCPBaseCtrl)childComponentToUpdate, true);
+                        }
+                    }
+                }
+            }
         }
         public bool CheckIfConfig()
         {
