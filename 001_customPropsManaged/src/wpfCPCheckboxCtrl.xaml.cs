@@ -20,6 +20,10 @@ namespace customPropsManaged
 
         public override string GetPropValue()
         {
+            if (CBCtrl.IsChecked == null)
+            {
+                return "***"; // Indeterminate: the documents differ
+            }
             if (CBCtrl.IsChecked == true)
             {
                 return ((CPCheckBox)m_BaseCtrl).PropValueChecked; // Checked

@@ -72,6 +72,15 @@ namespace customPropsManaged
                 // This runs on every Loaded event, so a control loaded more than once adds the
                 // handler again.
                 CBCtrl.PreviewTextInput += new TextCompositionEventHandler(OnTextInput);
+
+                // Registered on the edit box only now, after the ComboBox has copied its text into it.
+                CBCtrl.ApplyTemplate();
+                TextBox editBox = CBCtrl.Template.FindName("PART_EditableTextBox", CBCtrl) as TextBox;
+                if (editBox != null)
+                {
+                    editBox.TextChanged -= OnEditableComboBoxTextChanged;
+                    editBox.TextChanged += OnEditableComboBoxTextChanged;
+                }
             }
         }
 

@@ -67,14 +67,15 @@ namespace customPropsManaged
         }
         public override string GetPropValue()
         {
-            // If the user typed into the proxy box, that text is copied over before parsing, so a
-            // value left as "***" keeps the old number.
+            // If the user typed into the proxy box, that text is copied over before parsing; a
+            // value left as "***" is returned as it is, so each document keeps its own number.
             if (m_proxyVisible)
             {
-                if (!ProxyBox.Text.Equals("***"))
+                if (ProxyBox.Text.Equals("***"))
                 {
-                    TBCtrl.Text = ProxyBox.Text;
+                    return "***";
                 }
+                TBCtrl.Text = ProxyBox.Text;
             }
             validateAndUpdate();
             return Value.ToString();

@@ -47,6 +47,10 @@ namespace customPropsManaged
         }
         public override string GetPropValue()
         {
+            if (m_ActiveBtn == 0)
+            {
+                return "***"; // deSelectAll: the documents differ
+            }
             return ((CPRadioBtnGroup)(m_BaseCtrl)).getPropValue(m_ActiveBtn);
         }
 
@@ -173,7 +177,7 @@ namespace customPropsManaged
 
         public void deSelectAll() 
         {
-            // 0 matches no button, so GetPropValue is handed 0 while everything is cleared.
+            // 0 matches no button, so GetPropValue gives "***" while everything is cleared.
             m_ActiveBtn = 0;
             for (int i = 1; i <= m_NumRadios; i++) 
             {
