@@ -1,17 +1,43 @@
 // Stand-in for the native host's side of the bridge (Module1), which lives in the CAD program that
 // loads the pane; that program is not rebuilt here. It keeps one open document's custom properties
 // in memory: the set calls store them and the get calls read them back, the stored text being both
-// the unresolved and the resolved value. Calls that would open a host dialog or popup, refresh the
-// page or mark the document modified write one line naming the call to standard output.
+// the unresolved and the resolved value; the multi-document calls give one value per document, ""
+// where it lacks the property. Its string table holds plain English texts for the keys the pane
+// asks for. Calls that would open a host dialog or popup, refresh the page or mark the document
+// modified write one line naming the call to standard output; the page refresh then loads the
+// active template again, so the page shows the stored values.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using customPropsManaged;
 
 internal static unsafe class Module1
 {
     const string DocumentName = "Document1";
 
     static readonly Dictionary<string, string> s_properties = new Dictionary<string, string>();
+
+    static readonly Dictionary<string, string> s_strings = new Dictionary<string, string>
+    {
+        { "cp_Create_Now", "Create Now" },
+        { "cp_More_Properties", "More Properties..." },
+        { "cp_Open_File_For_Props", "Open a document to see its custom properties." },
+        { "cp_Selected_Items", "Selected items" },
+        { "cp_applyButton_Text", "Apply" },
+        { "cp_apply_all_configurations", "Applies to all configurations" },
+        { "cp_apply_custom_property", "Applies to the document's custom properties" },
+        { "cp_apply_this_configuration", "Applies to this configuration" },
+        { "cp_assy_template_not_found", "No assembly template was found." },
+        { "cp_draw_template_not_found", "No drawing template was found." },
+        { "cp_error_reading_template_file", "The template file {0} could not be read." },
+        { "cp_multi_doc_types_selected", "Documents of different types are selected." },
+        { "cp_multi_mode_multi_templ", "The selected documents use different templates." },
+        { "cp_part_template_not_found", "No part template was found." },
+        { "cp_propvalue_not_same_in_all_config", "The value differs across configurations" },
+        { "cp_resetButton_Text", "Reset" },
+        { "cp_template_Options", "Template options" },
+        { "cp_welcome_property_tab_builder", "Property Tab Builder" },
+    };
 
     /// <summary>
     /// The UTF-16 text pointer that the 8-byte native string holds.
@@ -54,24 +80,22 @@ internal static unsafe class Module1
         return unresolvedValOut;
     }
 
-    // getSWLinkedProperties: the one document's value, so all are the same.
+    // getSWLinkedProperties: one value per document, all the same since there is one document.
     public static void di(wfxCPropsInterface* host, string propName, string linkedName, bool bFromActiveConfig, List<string> propVals, List<string> propUnresolvedVals, ref bool bAllAreSame)
     {
-        string value;
-        if (s_properties.TryGetValue(propName, out value))
-        {
-            propVals.Add(value);
-            propUnresolvedVals.Add(value);
-        }
-        bAllAreSame = true;
+        dj(host, propName, bFromActiveConfig, 0, propVals, ref bAllAreSame);
+        propUnresolvedVals.AddRange(propVals);
     }
 
-    // getSWProperties
+    // getSWProperties: one value per document, "" where it lacks the property.
     public static void dj(wfxCPropsInterface* host, string propName, bool bFromActiveConfig, int valTypeIn, List<string> propVals, ref bool bAllAreSame)
     {
         string value;
-        if (s_properties.TryGetValue(propName, out value))
-            propVals.Add(value);
+        s_properties.TryGetValue(propName, out value);
+        List<string> docNames = new List<string>();
+        dk(host, docNames);
+        foreach (string docName in docNames)
+            propVals.Add(value ?? string.Empty);
         bAllAreSame = true;
     }
 
@@ -129,10 +153,11 @@ internal static unsafe class Module1
         return dimName;
     }
 
-    // getTranslatedString: no translations, so the sheet keeps its English captions.
+    // getTranslatedString: "" for a key the table does not hold.
     public static string ds(wfxCPropsInterface* host, string nameIn)
     {
-        return string.Empty;
+        string text;
+        return s_strings.TryGetValue(nameIn, out text) ? text : string.Empty;
     }
 
     // getDimNameWithConfig
@@ -178,10 +203,26 @@ internal static unsafe class Module1
     {
     }
 
-    // refreshPage
+    // refreshPage: loads the active template again; the sheet reuses its layout and fills the
+    // controls from the document.
     public static void du(wfxCPropsInterface* host)
     {
         Console.WriteLine("refreshPage");
+        wpfCustomPropsSheet page = customPropsSheetCreator.getSheet();
+        CPPageLayout layout = page == null ? null : page.getActivePageLayout();
+        if (layout == null)
+            return;
+        string file = layout.TemplateFile;
+        if (page.isMultiMode())
+            page.loadLayoutMultiMode(page.getPageContext(), file);
+        else if (page.getPageContext() == (int)pageContext_e.e_Part)
+            page.loadLayoutPart(file);
+        else if (page.getPageContext() == (int)pageContext_e.e_Assy)
+            page.loadLayoutAssy(file);
+        else if (page.getPageContext() == (int)pageContext_e.e_Drawing)
+            page.loadLayoutDrawing(file);
+        else
+            page.loadLayoutWeldment(file);
     }
 
     // getThemeColor: no theme, so the sheet keeps its own brushes.
