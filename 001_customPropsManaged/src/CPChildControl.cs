@@ -22,16 +22,15 @@ namespace customPropsManaged
                 return;
             }
 
-            // Attributes is null for non-element nodes such as comments or text. A node with
-            // attributes is expected to carry Visibility.
+            // Attributes is null for non-element nodes such as comments or text.
             XmlAttributeCollection attrs = nodeIn.Attributes;
             if (attrs != null)
             {
                 if (attrs["PropName"] != null)
                     m_TargetCtrlPropName = attrs["PropName"].Value;
-                // Any other Visibility value yields UnChecked. Example: parent PropName "Finish"
+                // Any other Visibility value, or none, yields UnChecked. Example: parent PropName "Finish"
                 // with "IsChecked=true" gives "Finish=Checked".
-                if (attrs["Visibility"].Value.Equals("IsChecked=true"))
+                if (attrs["Visibility"] != null && attrs["Visibility"].Value.Equals("IsChecked=true"))
                     Condition = parentCtrl.PropName + "=Checked";
                 else
                     Condition = parentCtrl.PropName + "=UnChecked";

@@ -55,7 +55,8 @@ namespace customPropsManaged
                         }
                         break;
                     case "Label":
-                        Label = attr.Value;
+                        // A unit suffix added by an earlier DefaultValue stays after the label.
+                        Label = attr.Value + Label;
                         break;
                     case "Mode":
                         str = attr.Value;
@@ -63,9 +64,8 @@ namespace customPropsManaged
                     case "PropName":
                         PropName = attr.Value;
                         break;
-                    // The unit suffix is appended to whatever Label holds at this point, so a
-                    // Label attribute that comes after DefaultValue in the XML replaces the label
-                    // and loses the unit.
+                    // The unit suffix is appended to whatever Label holds at this point; a Label
+                    // attribute that comes later is put in front of it.
                     case "DefaultValue":
                         PropVal = attr.Value;
                         // The unit suffix is only added when a sheet already exists; without one

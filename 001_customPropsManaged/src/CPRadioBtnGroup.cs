@@ -52,17 +52,16 @@ namespace customPropsManaged
                             if (cn.Attributes["Label"] != null)
                             {
                                 label = cn.Attributes["Label"].Value;
-                                // If a later item lacks an attribute, the label and value lists
-                                // drift apart in length and the indexes by position no longer line
-                                // up.
-                                m_LabelList.Add(label);
                             }
 
                             if (cn.Attributes["PropValue"] != null)
                             {
                                 strPropValue = cn.Attributes["PropValue"].Value;
-                                m_PropValList.Add(strPropValue);
                             }
+                            // Both lists get an entry for every item, "" for a missing attribute,
+                            // so the same index reads an item's label and its value.
+                            m_LabelList.Add(label);
+                            m_PropValList.Add(strPropValue);
 
                             processChildControlNodes(parentGB, cn, i);
                         }
@@ -122,8 +121,7 @@ namespace customPropsManaged
 
         public string getPropValue(int i)
         {
-            // The range is checked against the label count, so the value list can be out of range
-            // if it is shorter.
+            // The value list has one entry per label, so the label count bounds both.
             if (i <= (m_LabelList.Count + 1) && i >= 1)
             {
                 if (i == 1)
