@@ -36,12 +36,18 @@ namespace customPropsManaged
         }
         public bool InitializeLayout(string path)
         {
-            // Only the first call parses the template; later calls keep the groups already built,
-            // even if a different path is passed.
+            // Only the first call that reads the template keeps its groups; later calls keep them,
+            // even if a different path is passed. A template that could not be read leaves no
+            // groups and no file name, so a later call, or the sheet's next load of that file,
+            // reads it again.
             if (_groupBoxList == null)
             {
                 _groupBoxList = new CPGroupBoxList();
-                return loadTemplate(path);
+                if (loadTemplate(path))
+                    return true;
+                _groupBoxList = null;
+                m_templateFile = string.Empty;
+                return false;
             }
 
             return true;
@@ -289,13 +295,14 @@ namespace customPropsManaged
                     newGpBox.GBHeader.IsExpanded = gpBox.Expanded; 
                     propPageIn.Children.Add(newGpBox);
 
-                    // Every message box is followed by a documents list while this flag stays
-                    // false, so several message boxes each get their own list.
+                    // The first message box is followed by the documents list; the flag then keeps
+                    // later message boxes from adding another.
                     if (!isSheetMsgBox)
                     {
                         if (gpBox.isMessageBox())
                         {
                             addDocsListBox(propPageIn);
+                            isSheetMsgBox = true;
                         }
                     }
 

@@ -145,6 +145,9 @@ namespace customPropsManaged
             {
                 string warning = SwSessionInterface.getTranslatedString("cp_error_reading_template_file");
                 string msgWarning = string.Format(warning, filename);
+                // The layout that failed half way is dropped with the others, so the next load of
+                // this template reads it again instead of reusing it.
+                cleanupEverything();
                 // loadLayoutMsg sets the context to e_None and clears the page, so the caller's
                 // load step is skipped.
                 loadLayoutMsg(msgWarning, false);
@@ -524,9 +527,11 @@ namespace customPropsManaged
                 item.Content = name;
                 templatesCB.Items.Add(item);
             }
-            // m_cntxt is only meaningful during the loadLayoutMsg call above, so it returns to 0
-            // here and later message pages keep context e_None.
+            // m_cntxt and isMultipleTemplates are only meaningful during the loadLayoutMsg call
+            // above, so they are reset here and later message pages keep context e_None and
+            // disabled buttons.
             m_cntxt = 0;
+            isMultipleTemplates = false;
         }
         /// <summary>
         /// The reference is nulled even when it was already null.
