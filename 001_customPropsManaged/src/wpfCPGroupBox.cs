@@ -243,8 +243,9 @@ namespace customPropsManaged
                         {
                             isDim = "True";
                         }
-                        // The last setReadOnly call decides the final state. A linked property
-                        // ends up read-only; an unlinked one ends up editable.
+                        // setReadOnly("False") does not enable a field that an earlier "True"
+                        // disabled, so the field stays read-only if the context, the template or
+                        // the link asks for it.
                         mLabel.setReadOnly(concreteCtrl.ReadOnly);
                         mLabel.setReadOnly(isDim);
                         wpfCtrl = mLabel;
@@ -293,8 +294,7 @@ namespace customPropsManaged
                     string unresolvedPropVal = string.Empty;
                     PropValueTypes_e valTypes = m_parentPage.getValueType(tCtrl, ctrl);
                     string retStr = string.Empty;
-                    // PropValueTypes_e.Date is passed here even though this is a text field.
-                    if (SetValueFor3DExpCompatibility(ctrl, PropValueTypes_e.Date, out retStr))
+                    if (SetValueFor3DExpCompatibility(ctrl, valTypes, out retStr))
                     {
                         tCtrl.setValue(retStr);
                     }
@@ -310,9 +310,9 @@ namespace customPropsManaged
                     {
                         isDim = "True";
                     }
-                    // The linked-property result is applied last, so it overrides the configured
-                    // ReadOnly value. The expression check after it can only make the field
-                    // read-only, never editable.
+                    // setReadOnly("False") does not enable a box that an earlier "True" disabled,
+                    // so the field is read-only if the template, the link or an expression asks
+                    // for it.
                     tCtrl.setReadOnly(ctrl.ReadOnly);
                     tCtrl.setReadOnly(isDim);
                     if (initPropVal.Contains("$PLMPRP") || initPropVal.Contains("$PRP"))
@@ -617,8 +617,13 @@ namespace customPropsManaged
                 {
                     m_parentPage.SwSessionInterface.getSWProperties(ctrl.PropName, ctrl.ApplyConfig,
                                             (int)(valType), valList, ref allAreSame);
-                    retStr = valList[0];
-                    return true;
+                    // An empty list means the property does not exist; the control is then
+                    // read the usual way by the caller.
+                    if (valList.Count != 0)
+                    {
+                        retStr = valList[0];
+                        return true;
+                    }
                 }
             }
             retStr = "";

@@ -112,6 +112,7 @@ namespace customPropsManaged
                             tmColor = ThemeColor.Metallic;
                     }
                 }
+                regKey.Close();
             }
             catch(Exception)
             {

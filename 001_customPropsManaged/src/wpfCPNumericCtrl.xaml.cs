@@ -57,10 +57,8 @@ namespace customPropsManaged
                 CPropsSheetPage.Dirty = true;
             }
 
-            if (!m_bBlockLWDialog)
+            if (!m_bBlockLWDialog && CPropsSheetPage != null)
             {
-                // This call does not check CPropsSheetPage for null, unlike the Dirty update above
-                // it.
                 CPropsSheetPage.getActivePageLayout().checkIfLWAndReloadProps(this);
             }
 
@@ -147,9 +145,9 @@ namespace customPropsManaged
                 hideProxy();
             }
             validateAndUpdate();
-            // The step happens only while Value < MaxValue, so at 100000000 the value stays put,
-            // and at 99999999.5 it becomes 100000000.5.
-            if (Value < MaxValue)
+            // The step happens only while it stays within MaxValue, so at 99999999.5 or
+            // 100000000 the value stays put.
+            if (Value + 1 <= MaxValue)
             {
                 Value++;
             }
@@ -181,8 +179,8 @@ namespace customPropsManaged
                 hideProxy();
             }
             validateAndUpdate();
-            // Mirrors the up button: at -100000000 nothing changes.
-            if (Value > MinValue)
+            // Mirrors the up button: at -99999999.5 or -100000000 nothing changes.
+            if (Value - 1 >= MinValue)
             {
                 Value--;
             }
@@ -329,11 +327,15 @@ namespace customPropsManaged
             {
                 this.NCLabel.IsEnabled = false;
                 this.TBCtrl.IsEnabled = false;
+                this.upButton.IsEnabled = false;
+                this.downButton.IsEnabled = false;
             }
             else if (strIn == "False")
             {
                 this.NCLabel.IsEnabled = true;
                 this.TBCtrl.IsEnabled = true;
+                this.upButton.IsEnabled = true;
+                this.downButton.IsEnabled = true;
             }
         }
     }

@@ -91,7 +91,7 @@ namespace customPropsManaged
             var CPropsSheetPage = customPropsSheetCreator.getSheet();
             // The reload runs only for a button that has focus, which filters out clicks raised
             // from code.
-            if (((RadioButton)sender).IsFocused)
+            if (CPropsSheetPage != null && ((RadioButton)sender).IsFocused)
             {
                 CPropsSheetPage.getActivePageLayout().checkIfLWAndReloadProps(this);
             }
@@ -226,16 +226,17 @@ namespace customPropsManaged
 
         public void setReadOnly(string strIn)
         {
+            // Only the buttons, Children[1] on, are disabled; the caption at Children[0] stays
+            // enabled, so it does not look greyed out.
             if (strIn == "True")
             {
-                this.GroupPanel.IsEnabled = false;
-                // The caption stays enabled while the buttons are disabled, so it does not look
-                // greyed out.
-                this.RBLabel.IsEnabled = true;
+                for (int i = 1; i < GroupPanel.Children.Count; i++)
+                    GroupPanel.Children[i].IsEnabled = false;
             }
             else if (strIn == "False")
             {
-                this.GroupPanel.IsEnabled = true;
+                for (int i = 1; i < GroupPanel.Children.Count; i++)
+                    GroupPanel.Children[i].IsEnabled = true;
             }
         }
 

@@ -425,6 +425,7 @@ namespace customPropsManaged
                             TextBlockName2DimValMap.Add(tb.Name, dimName);
                             InlineUIContainer inLineContainer = new InlineUIContainer(tb);
                             cPos.Paragraph.Inlines.InsertAfter(inline, inLineContainer);
+                            break;
                         }
                         //Well, caret pos is before the current Inline, so make a rich-text-box inLine and put it in
                         else if (diff < 0)
@@ -435,6 +436,7 @@ namespace customPropsManaged
                             TextBlockName2DimValMap.Add(tb.Name, dimName);
                             InlineUIContainer inLineContainer = new InlineUIContainer(tb);
                             cPos.Paragraph.Inlines.InsertBefore(inline, inLineContainer);
+                            break;
                         }
                     }
                     // Returns here even when no branch matched, in which case nothing is inserted.
