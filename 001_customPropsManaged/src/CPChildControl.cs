@@ -28,8 +28,8 @@ namespace customPropsManaged
             {
                 if (attrs["PropName"] != null)
                     m_TargetCtrlPropName = attrs["PropName"].Value;
-                // Any other Visibility value, or none, yields UnChecked. Example: parent PropName "Finish"
-                // with "IsChecked=true" gives "Finish=Checked".
+                // Any other Visibility value, or none, yields UnChecked. Example: parent PropName
+                // "Finish" with "IsChecked=true" gives "Finish=Checked".
                 if (attrs["Visibility"] != null && attrs["Visibility"].Value.Equals("IsChecked=true"))
                     Condition = parentCtrl.PropName + "=Checked";
                 else

@@ -1010,7 +1010,8 @@ namespace customPropsManaged
                 {
                     CellPosition = worksheet.get_Range(cells[0], cells[1]);
                     myvalues = (System.Array)CellPosition.Cells.Value2;
-                    // Value2 is a 1-based 2D array here, and only column 1 is read, one value per row.
+                    // Value2 is a 1-based 2D array here, and only column 1 is read, one value per
+                    // row.
                     for (int i = 1; i <= myvalues.GetLength(0); i++)
                     {
                         object val = myvalues.GetValue(i, 1);
