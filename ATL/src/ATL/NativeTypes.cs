@@ -22,7 +22,7 @@ namespace ATL
     }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Same pattern: Size sets the native byte length and the single field carries no data of its
@@ -78,7 +78,7 @@ namespace ATL
     }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Raised when the mixed-mode module fails to load. Nested is the message text used when a
