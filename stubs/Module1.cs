@@ -42,7 +42,7 @@ internal static unsafe class Module1
     /// <summary>
     /// The UTF-16 text pointer that the 8-byte native string holds.
     /// </summary>
-    public static char* gp(ATL.NativeStringRef* value)
+    public static char* GetString(ATL.NativeStringRef* value)
     {
         return *(char**)value;
     }
@@ -50,12 +50,11 @@ internal static unsafe class Module1
     /// <summary>
     /// The text belongs to whoever made the native string, so nothing is freed.
     /// </summary>
-    public static void gn(ATL.NativeString* value)
+    public static void ReleaseBuffer(ATL.NativeString* value)
     {
     }
 
-    // getSWProperty
-    public static bool cx(wfxCPropsInterface* host, string propName, bool bFromActiveConfig, int valueType, ref string unresolvedValOut, ref string resolvedValOut)
+    public static bool getSWProperty(wfxCPropsInterface* host, string propName, bool bFromActiveConfig, int valueType, ref string unresolvedValOut, ref string resolvedValOut)
     {
         string value;
         if (!s_properties.TryGetValue(propName, out value))
@@ -65,14 +64,13 @@ internal static unsafe class Module1
         return true;
     }
 
-    // isLinkedProp: stored values are plain text, never links.
-    public static bool cy(wfxCPropsInterface* host, string propName, bool bFromActiveConfig)
+    // Stored values are plain text, never links.
+    public static bool isLinkedProp(wfxCPropsInterface* host, string propName, bool bFromActiveConfig)
     {
         return false;
     }
 
-    // getSWLinkedPropertyVal
-    public static string cz(wfxCPropsInterface* host, string propName, string linkedName, bool bFromActiveConfig, ref string unresolvedValOut)
+    public static string getSWLinkedPropertyVal(wfxCPropsInterface* host, string propName, string linkedName, bool bFromActiveConfig, ref string unresolvedValOut)
     {
         string value;
         s_properties.TryGetValue(propName, out value);
@@ -80,132 +78,122 @@ internal static unsafe class Module1
         return unresolvedValOut;
     }
 
-    // getSWLinkedProperties: one value per document, all the same since there is one document.
-    public static void di(wfxCPropsInterface* host, string propName, string linkedName, bool bFromActiveConfig, List<string> propVals, List<string> propUnresolvedVals, ref bool bAllAreSame)
+    // One value per document, all the same since there is one document.
+    public static void getSWLinkedProperties(wfxCPropsInterface* host, string propName, string linkedName, bool bFromActiveConfig, List<string> propVals, List<string> propUnresolvedVals, ref bool bAllAreSame)
     {
-        dj(host, propName, bFromActiveConfig, 0, propVals, ref bAllAreSame);
+        getSWProperties(host, propName, bFromActiveConfig, 0, propVals, ref bAllAreSame);
         propUnresolvedVals.AddRange(propVals);
     }
 
-    // getSWProperties: one value per document, "" where it lacks the property.
-    public static void dj(wfxCPropsInterface* host, string propName, bool bFromActiveConfig, int valTypeIn, List<string> propVals, ref bool bAllAreSame)
+    // One value per document, "" where it lacks the property.
+    public static void getSWProperties(wfxCPropsInterface* host, string propName, bool bFromActiveConfig, int valTypeIn, List<string> propVals, ref bool bAllAreSame)
     {
         string value;
         s_properties.TryGetValue(propName, out value);
         List<string> docNames = new List<string>();
-        dk(host, docNames);
+        getAllDocNames(host, docNames);
         foreach (string docName in docNames)
             propVals.Add(value ?? string.Empty);
         bAllAreSame = true;
     }
 
-    // isX64BitProcess
-    public static bool dm(wfxCPropsInterface* host)
+    public static bool isX64BitProcess(wfxCPropsInterface* host)
     {
         return Environment.Is64BitProcess;
     }
 
-    // setSWProperties
-    public static void da(wfxCPropsInterface* host, string[] propNames, string[] propVals, int[] valTypes, bool[] applyTo)
+    public static void setSWProperties(wfxCPropsInterface* host, string[] propNames, string[] propVals, int[] valTypes, bool[] applyTo)
     {
         for (int i = 0; i < propNames.Length; i++)
             s_properties[propNames[i]] = propVals[i];
     }
 
-    // setSWPropertiesMultiMode: the one document takes every value.
-    public static void db(wfxCPropsInterface* host, string[] propNames, string[] propVals, int[] valTypes, bool[] applyTo)
+    // The one document takes every value.
+    public static void setSWPropertiesMultiMode(wfxCPropsInterface* host, string[] propNames, string[] propVals, int[] valTypes, bool[] applyTo)
     {
-        da(host, propNames, propVals, valTypes, applyTo);
+        setSWProperties(host, propNames, propVals, valTypes, applyTo);
     }
 
-    // showFilePropsDlg
-    public static void dc(wfxCPropsInterface* host)
+    public static void showFilePropsDlg(wfxCPropsInterface* host)
     {
         Console.WriteLine("showFilePropsDlg");
     }
 
-    // showMaterialPopup
-    public static void dh(wfxCPropsInterface* host, int x, int y)
+    public static void showMaterialPopup(wfxCPropsInterface* host, int x, int y)
     {
         Console.WriteLine("showMaterialPopup");
     }
 
-    // getAllDocNames
-    public static void dk(wfxCPropsInterface* host, List<string> docNames)
+    public static void getAllDocNames(wfxCPropsInterface* host, List<string> docNames)
     {
         docNames.Add(DocumentName);
     }
 
-    // getMSAccessDBStrings: the host's database reader is not here, so no items come back.
-    public static void dl(wfxCPropsInterface* host, string dbPathStr, string queryStr, List<string> itemNames)
+    // The host's database reader is not here, so no items come back.
+    public static void getMSAccessDBStrings(wfxCPropsInterface* host, string dbPathStr, string queryStr, List<string> itemNames)
     {
     }
 
-    // setDocModified
-    public static void dn(wfxCPropsInterface* host, bool bIsMultiMode)
+    public static void setDocModified(wfxCPropsInterface* host, bool bIsMultiMode)
     {
         Console.WriteLine("setDocModified");
     }
 
-    // getResolvedDimValue: no model, so the name comes back as it is.
-    public static string dr(wfxCPropsInterface* host, string dimName, bool bActiveConfig, string propName)
+    // No model, so the name comes back as it is.
+    public static string getResolvedDimValue(wfxCPropsInterface* host, string dimName, bool bActiveConfig, string propName)
     {
         return dimName;
     }
 
-    // getTranslatedString: "" for a key the table does not hold.
-    public static string ds(wfxCPropsInterface* host, string nameIn)
+    // "" for a key the table does not hold.
+    public static string getTranslatedString(wfxCPropsInterface* host, string nameIn)
     {
         string text;
         return s_strings.TryGetValue(nameIn, out text) ? text : string.Empty;
     }
 
-    // getDimNameWithConfig
-    public static string dt(wfxCPropsInterface* host, string nameIn)
+    public static string getDimNameWithConfig(wfxCPropsInterface* host, string nameIn)
     {
         return nameIn;
     }
 
-    // showPaneBuilderApp
-    public static void dd(wfxCPropsInterface* host)
+    public static void showPaneBuilderApp(wfxCPropsInterface* host)
     {
         Console.WriteLine("showPaneBuilderApp");
     }
 
-    // saveTemplateNameInDoc
-    public static void dv(wfxCPropsInterface* host, string templatePath)
+    public static void saveTemplateNameInDoc(wfxCPropsInterface* host, string templatePath)
     {
         Console.WriteLine("saveTemplateNameInDoc");
     }
 
-    // showTemplateOptionsDilaog
-    public static void de(wfxCPropsInterface* host, string templatePath)
+    public static void showTemplateOptionsDilaog(wfxCPropsInterface* host, string templatePath)
     {
         Console.WriteLine("showTemplateOptionsDilaog");
     }
 
-    // showLWSetToResolvedDlg: the one document is never lightweight, so no dialog is shown.
-    public static bool df(wfxCPropsInterface* host, ref bool msgBoxShown)
+    // The one document is never lightweight, so no dialog is shown.
+    public static bool showLWSetToResolvedDlg(wfxCPropsInterface* host, ref bool msgBoxShown)
     {
         msgBoxShown = false;
         return false;
     }
 
-    // shouldSaveChanges: the host would ask; the stand-in always saves.
-    public static bool dg(wfxCPropsInterface* host)
+    // The host would ask; the stand-in always saves.
+    public static bool shouldSaveChanges(wfxCPropsInterface* host)
     {
         Console.WriteLine("shouldSaveChanges");
         return true;
     }
 
-    // wantDimSelNotification: there is no model to select dimensions in.
-    public static void dq(wfxCPropsInterface* host, bool yesNo)
+    // There is no model to select dimensions in.
+    public static void wantDimSelNotification(wfxCPropsInterface* host, bool yesNo)
     {
     }
 
-    // refreshPage: loads the active template again; the sheet reuses its layout and fills the
-    // controls from the document.
-    public static void du(wfxCPropsInterface* host)
+    // Loads the active template again; the sheet reuses its layout and fills the controls from
+    // the document.
+    public static void refreshPage(wfxCPropsInterface* host)
     {
         Console.WriteLine("refreshPage");
         wpfCustomPropsSheet page = customPropsSheetCreator.getSheet();
@@ -225,14 +213,13 @@ internal static unsafe class Module1
             page.loadLayoutWeldment(file);
     }
 
-    // getThemeColor: no theme, so the sheet keeps its own brushes.
-    public static int dp(wfxCPropsInterface* host, string iColorName)
+    // No theme, so the sheet keeps its own brushes.
+    public static int getThemeColor(wfxCPropsInterface* host, string iColorName)
     {
         return -1;
     }
 
-    // is3DExperienceCompatible
-    public static bool dy(wfxCPropsInterface* host)
+    public static bool is3DExperienceCompatible(wfxCPropsInterface* host)
     {
         return false;
     }

@@ -82,7 +82,7 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         {
             // new String copies the characters into a managed string. The sheet keeps that copy
             // and holds no reference to the native buffer.
-            String str = new String(Module1.gp((ATL.NativeStringRef*)fileName));
+            String str = new String(Module1.GetString((ATL.NativeStringRef*)fileName));
             page.loadLayoutPart(str);
         }
         GC.KeepAlive(this);
@@ -92,7 +92,7 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         wpfCustomPropsSheet page = customPropsSheetCreator.getSheet();
         if (page != null)
         {
-            String str = new String(Module1.gp((ATL.NativeStringRef*)fileName));
+            String str = new String(Module1.GetString((ATL.NativeStringRef*)fileName));
             page.loadLayoutWeldment(str);
         }
         GC.KeepAlive(this);
@@ -102,7 +102,7 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         wpfCustomPropsSheet page = customPropsSheetCreator.getSheet();
         if (page != null)
         {
-            String str = new String(Module1.gp((ATL.NativeStringRef*)fileName));
+            String str = new String(Module1.GetString((ATL.NativeStringRef*)fileName));
 
             page.loadLayoutAssy(str);
         }
@@ -113,7 +113,7 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         wpfCustomPropsSheet page = customPropsSheetCreator.getSheet();
         if (page != null)
         {
-            String str = new String(Module1.gp((ATL.NativeStringRef*)fileName));
+            String str = new String(Module1.GetString((ATL.NativeStringRef*)fileName));
             page.loadLayoutDrawing(str);
         }
         GC.KeepAlive(this);
@@ -126,7 +126,7 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         wpfCustomPropsSheet page = customPropsSheetCreator.getSheet();
         if (page != null)
         {
-            String str = new String(Module1.gp((ATL.NativeStringRef*)filename));
+            String str = new String(Module1.GetString((ATL.NativeStringRef*)filename));
 
             page.loadLayoutMultiMode(doctype, str);
         }
@@ -208,7 +208,7 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         if (page != null)
         {
             bool showBtn;
-            String str = new String(Module1.gp((ATL.NativeStringRef*)msg));
+            String str = new String(Module1.GetString((ATL.NativeStringRef*)msg));
             // Any nonzero value shows the button. For example, 2 and -1 both give true.
             if (showButton == 0)
                 showBtn = false;
@@ -267,7 +267,7 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         wpfCustomPropsSheet page = customPropsSheetCreator.getSheet();
         if (page != null)
         {
-            String str = new String(Module1.gp((ATL.NativeStringRef*)filename));
+            String str = new String(Module1.GetString((ATL.NativeStringRef*)filename));
 
             page.loadNewTemplateFile(str);
         }
@@ -313,10 +313,10 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         {
             // All four strings are copied before any property is set. The sheet therefore never
             // sees a partial update caused by a failed copy.
-            String strMass = new String(Module1.gp((ATL.NativeStringRef*)csMass));
-            String strVolume = new String(Module1.gp((ATL.NativeStringRef*)csvalueVolume));
-            String strDensity = new String(Module1.gp((ATL.NativeStringRef*)csvalueDensity));
-            String strSA = new String(Module1.gp((ATL.NativeStringRef*)csvalueSurfaceArea));
+            String strMass = new String(Module1.GetString((ATL.NativeStringRef*)csMass));
+            String strVolume = new String(Module1.GetString((ATL.NativeStringRef*)csvalueVolume));
+            String strDensity = new String(Module1.GetString((ATL.NativeStringRef*)csvalueDensity));
+            String strSA = new String(Module1.GetString((ATL.NativeStringRef*)csvalueSurfaceArea));
             page.strMassUnit = strMass;
             page.strVolumeUnit =strVolume;
             page.strDensityUnit = strDensity;
@@ -333,20 +333,20 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
     public virtual bool getSWProperty(String strProp, [MarshalAs(UnmanagedType.U1)]bool bFromActiveConfig,
                                int valueType, ref String unresolvedValOut, ref String resolvedValOut) 
     {
-        bool rc = Module1.cx(m_wfxInterface, strProp, bFromActiveConfig, valueType, ref unresolvedValOut, ref  resolvedValOut);
+        bool rc = Module1.getSWProperty(m_wfxInterface, strProp, bFromActiveConfig, valueType, ref unresolvedValOut, ref  resolvedValOut);
         GC.KeepAlive(this);
         return rc;
     }
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool isLinkedProp(String strProp, [MarshalAs(UnmanagedType.U1)]bool bFromActiveConfig)
     {
-        bool rc = Module1.cy(m_wfxInterface, strProp, bFromActiveConfig);
+        bool rc = Module1.isLinkedProp(m_wfxInterface, strProp, bFromActiveConfig);
         GC.KeepAlive(this);
         return rc;
     }
     public virtual String getSWLinkedPropertyVal(string propName, string linkedName, [MarshalAs(UnmanagedType.U1)]bool bFromActiveConfig, ref string unresolvedValOut)
     {
-        String retVal = Module1.cz(m_wfxInterface, propName,  linkedName, bFromActiveConfig, ref unresolvedValOut);
+        String retVal = Module1.getSWLinkedPropertyVal(m_wfxInterface, propName,  linkedName, bFromActiveConfig, ref unresolvedValOut);
         GC.KeepAlive(this);
         return retVal;
     }
@@ -360,18 +360,18 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
                                                                                           ref bool bAllAreSame
                                                                 )
     {
-        Module1.di(m_wfxInterface, propName, linkedName, bFromActiveConfig, propVals, propUnresolvedVals, ref bAllAreSame);
+        Module1.getSWLinkedProperties(m_wfxInterface, propName, linkedName, bFromActiveConfig, propVals, propUnresolvedVals, ref bAllAreSame);
         GC.KeepAlive(this);
     }
     public virtual void getSWProperties(String propName, [MarshalAs(UnmanagedType.U1)]bool bFromActiveConfig, int valTypeIn, List<String> propVals, ref bool bAllAreSame)
     {
-        Module1.dj(m_wfxInterface, propName, bFromActiveConfig, valTypeIn, propVals,  ref bAllAreSame);
+        Module1.getSWProperties(m_wfxInterface, propName, bFromActiveConfig, valTypeIn, propVals,  ref bAllAreSame);
         GC.KeepAlive(this);
     }
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool isX64BitProcess( )
     {
-        bool rc = Module1.dm(m_wfxInterface);
+        bool rc = Module1.isX64BitProcess(m_wfxInterface);
         GC.KeepAlive(this);
         return rc;
     }
@@ -385,16 +385,16 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
                                            bool[] applyTo
                                          )
     {
-        Module1.da(m_wfxInterface, propNames, propVals, valTypes, applyTo);
+        Module1.setSWProperties(m_wfxInterface, propNames, propVals, valTypes, applyTo);
         GC.KeepAlive(this);
     }
     public virtual void showFilePropsDlg( )
     {
-        Module1.dc(m_wfxInterface);
+        Module1.showFilePropsDlg(m_wfxInterface);
     }
     public virtual void showMaterialPopup( int x,  int y)
     {
-        Module1.dh(m_wfxInterface, x, y);
+        Module1.showMaterialPopup(m_wfxInterface, x, y);
     }
     /// <summary>
     /// Same argument shape as setSWProperties, but for the multi-document mode.
@@ -405,13 +405,13 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
                                                 bool[] applyTo
                                               )
     {
-        Module1.db(m_wfxInterface, propNames, propVals, valTypes, applyTo);
+        Module1.setSWPropertiesMultiMode(m_wfxInterface, propNames, propVals, valTypes, applyTo);
         GC.KeepAlive(this);
     }
 
     public virtual void getAllDocNames(List<String> docNames)
     {
-        Module1.dk(m_wfxInterface, docNames);
+        Module1.getAllDocNames(m_wfxInterface, docNames);
         GC.KeepAlive(this);
     }
     /// <summary>
@@ -423,37 +423,37 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
                                        List<String> itemNames
                                      )
     {
-        Module1.dl(m_wfxInterface, dbPathStr, queryStr, itemNames);
+        Module1.getMSAccessDBStrings(m_wfxInterface, dbPathStr, queryStr, itemNames);
         GC.KeepAlive(this);
     }
 
     public virtual void setDocModified([MarshalAs(UnmanagedType.U1)]bool bIsMultiMode)
     {
-        Module1.dn(m_wfxInterface, bIsMultiMode);
+        Module1.setDocModified(m_wfxInterface, bIsMultiMode);
         GC.KeepAlive(this);
     }
     public virtual String getResolvedDimValue(String dimName, [MarshalAs( UnmanagedType.U1)]bool bActiveConfig, String propName)
     {
-        var ret = Module1.dr(m_wfxInterface, dimName, bActiveConfig, propName);
+        var ret = Module1.getResolvedDimValue(m_wfxInterface, dimName, bActiveConfig, propName);
         GC.KeepAlive(this);
         return ret;
     }
     public virtual String getTranslatedString(String nameIn)
     {
-        String retVal = Module1.ds(m_wfxInterface, nameIn);
+        String retVal = Module1.getTranslatedString(m_wfxInterface, nameIn);
         GC.KeepAlive(this);
         return retVal;
     }
     public virtual String getDimNameWithConfig(String nameIn)
     {
-        String retVal = Module1.dt(m_wfxInterface, nameIn);
+        String retVal = Module1.getDimNameWithConfig(m_wfxInterface, nameIn);
         GC.KeepAlive(this);
         return retVal;
     }
 
     public virtual void showPaneBuilderApp()
     {
-        Module1.dd(m_wfxInterface);
+        Module1.showPaneBuilderApp(m_wfxInterface);
     }
     public virtual void setFocusOnHostedWnd()
     {
@@ -463,12 +463,12 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
     }
     public virtual void saveTemplateNameInDoc(String templatePath)
     {
-        Module1.dv(m_wfxInterface, templatePath);
+        Module1.saveTemplateNameInDoc(m_wfxInterface, templatePath);
         GC.KeepAlive(this);
     }
     public virtual void showTemplateOptionsDilaog(String templatePath)
     {
-        Module1.de(m_wfxInterface, templatePath);
+        Module1.showTemplateOptionsDilaog(m_wfxInterface, templatePath);
         GC.KeepAlive(this);
     }
     /// <summary>
@@ -479,7 +479,7 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
     public virtual bool showLWSetToResolvedDlg(ref bool msgBoxShown)
     {
 
-        bool ok = Module1.df(m_wfxInterface, ref msgBoxShown);
+        bool ok = Module1.showLWSetToResolvedDlg(m_wfxInterface, ref msgBoxShown);
         GC.KeepAlive(this);
         return ok;
     }
@@ -488,14 +488,14 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
     public virtual bool shouldSaveChanges()
     {
 
-        bool wantsToSave = Module1.dg(m_wfxInterface);
+        bool wantsToSave = Module1.shouldSaveChanges(m_wfxInterface);
         GC.KeepAlive(this);
         return wantsToSave;
     }
     public virtual void wantDimSelNotification([MarshalAs(UnmanagedType.U1)]bool yesNo)
     {
 
-        Module1.dq(m_wfxInterface, yesNo);
+        Module1.wantDimSelNotification(m_wfxInterface, yesNo);
         GC.KeepAlive(this);
     }
     /// <summary>
@@ -506,20 +506,20 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
     {
         var q = m_wfxInterface;
         if (q!= null)
-            Module1.du(q);
+            Module1.refreshPage(q);
 
         GC.KeepAlive(this);
     }
     public virtual int getThemeColor(String iColorName)
     {
-        int retVal = Module1.dp(m_wfxInterface, iColorName);
+        int retVal = Module1.getThemeColor(m_wfxInterface, iColorName);
         GC.KeepAlive(this);
         return retVal;
     }
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool is3DExperienceCompatible()
     {
-        bool rc = Module1.dy(m_wfxInterface);
+        bool rc = Module1.is3DExperienceCompatible(m_wfxInterface);
         GC.KeepAlive(this);
         return rc;
     }

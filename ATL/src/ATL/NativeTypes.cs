@@ -15,7 +15,7 @@ namespace ATL
         [System.Runtime.CompilerServices.SpecialName]
         public static void ReleaseBuffer(NativeString* value)
         {
-            Module1.gn(value);
+            Module1.ReleaseBuffer(value);
         }
 
         private long data;
