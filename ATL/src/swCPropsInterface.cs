@@ -499,14 +499,12 @@ public unsafe class swCPropsInterface : ISwSession, IDisposable
         GC.KeepAlive(this);
     }
     /// <summary>
-    /// The pointer is copied to a local and tested for null. When no interface is set, the refresh
-    /// is skipped.
+    /// When no interface is set, the refresh is skipped.
     /// </summary>
     public virtual void refreshPage()
     {
-        var q = m_wfxInterface;
-        if (q!= null)
-            Module1.refreshPage(q);
+        if (m_wfxInterface != null)
+            Module1.refreshPage(m_wfxInterface);
 
         GC.KeepAlive(this);
     }

@@ -154,32 +154,31 @@ namespace CrtImplementationDetails
         /// </summary>
         public override string ToString()
         {
-            string text;
+            string innerText;
             if (this.InnerException != null)
             {
-                text = this.InnerException.ToString();
+                innerText = this.InnerException.ToString();
             }
             else
             {
-                text = string.Empty;
+                innerText = string.Empty;
             }
-            string text2;
+            string nestedText;
             if (this.NestedException != null)
             {
-                text2 = this.NestedException.ToString();
+                nestedText = this.NestedException.ToString();
             }
             else
             {
-                text2 = string.Empty;
+                nestedText = string.Empty;
             }
-            string result = string.Format(ModuleLoadExceptionHandlerException.formatString, new object[]
+            return string.Format(ModuleLoadExceptionHandlerException.formatString, new object[]
             {
-            base.GetType(),
-            (this.Message != null) ? this.Message : string.Empty,
-            (text != null) ? text : string.Empty,
-            (text2 != null) ? text2 : string.Empty
-        });
-            return result;
+                base.GetType(),
+                (this.Message != null) ? this.Message : string.Empty,
+                innerText,
+                nestedText
+            });
         }
 
         /// <summary>
