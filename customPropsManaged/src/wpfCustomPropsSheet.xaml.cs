@@ -441,8 +441,8 @@ namespace customPropsManaged
             clearAllChildren();
 
             // Message pages default to disabled buttons. Only a message from loadLayoutMsgCombo
-            // that is not one of the known translated messages enables them and restores the
-            // context: 1 part, 2 assembly, 3 drawing.
+            // that is not one of the known translated messages enables them and restores a part,
+            // assembly or drawing context.
             if (!isMultipleTemplates)
             {
                 enableMorePropsButton(false);
@@ -462,15 +462,15 @@ namespace customPropsManaged
             else
             {
                 enableMorePropsButton(true);
-                if (m_cntxt == 1)
+                if (m_cntxt == (int)pageContext_e.e_Part)
                 {
                     m_PageContext = pageContext_e.e_Part;
                 }
-                else if (m_cntxt == 2)
+                else if (m_cntxt == (int)pageContext_e.e_Assy)
                 {
                     m_PageContext = pageContext_e.e_Assy;
                 }
-                else if (m_cntxt == 3)
+                else if (m_cntxt == (int)pageContext_e.e_Drawing)
                 {
                     m_PageContext = pageContext_e.e_Drawing;
                 }
